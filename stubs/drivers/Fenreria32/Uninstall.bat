@@ -1,0 +1,3 @@
+#!/bin/sh
+# Stand-in for the Fenreria driver package's uninstall script that ships beside the assembly: prints which script ran and in which folder.
+echo "$(basename "$0") ran in $(pwd)"
