@@ -9,8 +9,8 @@ namespace Tests
 {
     public class Installer1Tests
     {
-        // The four script sets: XP, Vista, Windows7, and the one named by no version.
-        static readonly string[] Sets = { "XP", "Vista", "Windows7", "" };
+        // The three script sets; every OS version, this machine's among them, picks one.
+        static readonly string[] Sets = { "XP", "Vista", "Windows7" };
 
         /// <summary>
         /// Lays out every set's scripts in the folder; each appends its folder and name to the log returned.

@@ -56,8 +56,8 @@ namespace Install.MergModule.MELREMEX._1._8._1._3
             // has succeeded.
             String installDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             String osString = "";
-            // Only major 5, and major 6 with minor 0 or 1, pick a script set. Uninstall() repeats
-            // this mapping, and the two must stay in step.
+            // Major 5 picks the XP set, 6.0 Vista, and every other version, 6.1 and later among them,
+            // Windows7. Uninstall() repeats this mapping, and the two must stay in step.
             switch (System.Environment.OSVersion.Version.Major)
             {
                 case 5:
@@ -70,9 +70,13 @@ namespace Install.MergModule.MELREMEX._1._8._1._3
                             osString = "Vista";
                             break;
                         case 1:
+                        default:
                             osString = "Windows7";
                             break;
                     }
+                    break;
+                default:
+                    osString = "Windows7";
                     break;
             }
             // Example: on version 6.1 this gives a "MELREMEXWindows732" folder beside this assembly,
@@ -121,9 +125,13 @@ namespace Install.MergModule.MELREMEX._1._8._1._3
                             osString = "Vista";
                             break;
                         case 1:
+                        default:
                             osString = "Windows7";
                             break;
                     }
+                    break;
+                default:
+                    osString = "Windows7";
                     break;
             }
             ProcessStartInfo melremexUninstallStartInfo = new ProcessStartInfo();

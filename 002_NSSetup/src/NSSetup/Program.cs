@@ -36,6 +36,7 @@ namespace NSSetup
                 if (rk != null)
                 {
                     uninstall.Add(productGuid);
+                    rk.Close();
                 }
 
                 foreach (var id in uninstall)
