@@ -83,27 +83,27 @@ namespace Install.MergModule.MELREMEX._1._8._1._3
             // holding "Windows7DriverInstall.bat".
             installDir = Path.Combine(installDir, "MELREMEX" + osString + "32");
 
-            ProcessStartInfo melremexInstallStartInfo = new ProcessStartInfo();
-            melremexInstallStartInfo.FileName = Path.Combine(installDir, osString+"DriverInstall.bat");
+            ProcessStartInfo installStartInfo = new ProcessStartInfo();
+            installStartInfo.FileName = Path.Combine(installDir, osString+"DriverInstall.bat");
 
             // Set so the script's relative paths resolve inside its own folder.
-            melremexInstallStartInfo.WorkingDirectory = installDir;
-            Process melremexInstallProcess = Process.Start(melremexInstallStartInfo);
+            installStartInfo.WorkingDirectory = installDir;
+            Process installProcess = Process.Start(installStartInfo);
             // Each script must exit before the next starts, and Commit does not return until both
             // have. Exit codes are not read.
-            melremexInstallProcess.WaitForExit();
+            installProcess.WaitForExit();
 
-            melremexInstallStartInfo = new ProcessStartInfo();
+            installStartInfo = new ProcessStartInfo();
             // Rebuilt from the assembly folder because installDir now holds the MELREMEX path.
             installDir =
                 Path.Combine(
                     Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
                     "Fenreria" + osString + "32"
                 );
-            melremexInstallStartInfo.FileName = Path.Combine(installDir, "FenreriaDriverInstall.bat");
-            melremexInstallStartInfo.WorkingDirectory = installDir;
-            melremexInstallProcess = Process.Start(melremexInstallStartInfo);
-            melremexInstallProcess.WaitForExit();
+            installStartInfo.FileName = Path.Combine(installDir, "FenreriaDriverInstall.bat");
+            installStartInfo.WorkingDirectory = installDir;
+            installProcess = Process.Start(installStartInfo);
+            installProcess.WaitForExit();
         }
 
         /// <summary>
@@ -134,24 +134,24 @@ namespace Install.MergModule.MELREMEX._1._8._1._3
                     osString = "Windows7";
                     break;
             }
-            ProcessStartInfo melremexUninstallStartInfo = new ProcessStartInfo();
+            ProcessStartInfo uninstallStartInfo = new ProcessStartInfo();
             String installDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             installDir = Path.Combine(installDir, "MELREMEX" + osString + "32");
-            melremexUninstallStartInfo.FileName = Path.Combine(installDir, "Uninstall.bat");
-            melremexUninstallStartInfo.WorkingDirectory = installDir;
-            Process melremexUninstallProcess = Process.Start(melremexUninstallStartInfo);
-            melremexUninstallProcess.WaitForExit();
+            uninstallStartInfo.FileName = Path.Combine(installDir, "Uninstall.bat");
+            uninstallStartInfo.WorkingDirectory = installDir;
+            Process uninstallProcess = Process.Start(uninstallStartInfo);
+            uninstallProcess.WaitForExit();
 
-            melremexUninstallStartInfo = new ProcessStartInfo();
+            uninstallStartInfo = new ProcessStartInfo();
             installDir =
                 Path.Combine(
                     Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
                     "Fenreria" + osString + "32"
                 );
-            melremexUninstallStartInfo.FileName = Path.Combine(installDir, "Uninstall.bat");
-            melremexUninstallStartInfo.WorkingDirectory = installDir;
-            melremexUninstallProcess = Process.Start(melremexUninstallStartInfo);
-            melremexUninstallProcess.WaitForExit();
+            uninstallStartInfo.FileName = Path.Combine(installDir, "Uninstall.bat");
+            uninstallStartInfo.WorkingDirectory = installDir;
+            uninstallProcess = Process.Start(uninstallStartInfo);
+            uninstallProcess.WaitForExit();
         }
 
         [System.Security.Permissions.SecurityPermission(
